@@ -3,7 +3,6 @@ using PELSANIA.RALSAVEL.RD.WPVAT.API.Entities;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.Enumerators;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.Exceptions;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI;
-using PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.Support;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.DB.DataRecords;
 using System;
 using System.Data.SqlClient;
@@ -12,7 +11,6 @@ using System.Linq;
 using System.Reflection;
 using PELSANIA.RALSAVEL.RD.Entity;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.Interfaces;
-using PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.APIs;
 
 namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
 {
@@ -32,7 +30,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
 
   #region Ustawienia systemu zdalnego
 
-  public static SystemZdalny SystemZdalny { get; internal set; } = new SystemZdalny(Enumerators.DostawcaSystemu.MinisterstwoFinansow, Enumerators.RodzajSystemu.Produkcyjny);
+  public static SystemZdalny SystemZdalny { get; internal set; } = new SystemZdalny(API.Enumerators.DostawcaSystemu.MinisterstwoFinansow, API.Enumerators.RodzajSystemu.Produkcyjny);
 
   static Unmanaged()
   {
@@ -63,10 +61,10 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
    switch (DostawcaSystemu)
    {
     case 0:
-     SystemZdalny = new SystemZdalny(Enumerators.DostawcaSystemu.MinisterstwoFinansow, SystemZdalny.RodzajSystemu);
+     SystemZdalny = new SystemZdalny(API.Enumerators.DostawcaSystemu.MinisterstwoFinansow, SystemZdalny.RodzajSystemu);
      break;
     case 1:
-     SystemZdalny = new SystemZdalny(Enumerators.DostawcaSystemu.SyvafenBusinessSolutions, SystemZdalny.RodzajSystemu);
+     SystemZdalny = new SystemZdalny(API.Enumerators.DostawcaSystemu.SyvafenBusinessSolutions, SystemZdalny.RodzajSystemu);
      break;
    }
    return (int) SystemZdalny.DostawcaSystemu;
@@ -77,13 +75,13 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
    switch (RodzajSystemu)
    {
     case -1:
-     SystemZdalny = new SystemZdalny(SystemZdalny.DostawcaSystemu, Enumerators.RodzajSystemu.Nieistniejacy);
+     SystemZdalny = new SystemZdalny(SystemZdalny.DostawcaSystemu, API.Enumerators.RodzajSystemu.Nieistniejacy);
      break;
     case 0:
-     SystemZdalny = new SystemZdalny(SystemZdalny.DostawcaSystemu, Enumerators.RodzajSystemu.Testowy);
+     SystemZdalny = new SystemZdalny(SystemZdalny.DostawcaSystemu, API.Enumerators.RodzajSystemu.Testowy);
      break;
     case 1:
-     SystemZdalny = new SystemZdalny(SystemZdalny.DostawcaSystemu, Enumerators.RodzajSystemu.Produkcyjny);
+     SystemZdalny = new SystemZdalny(SystemZdalny.DostawcaSystemu, API.Enumerators.RodzajSystemu.Produkcyjny);
      break;
    }
    return (int) SystemZdalny.RodzajSystemu;

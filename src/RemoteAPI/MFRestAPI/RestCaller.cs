@@ -44,7 +44,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.MFRestAPI
             {
                 throw;
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new RestException(e);
             }
@@ -70,7 +70,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.MFRestAPI
             {
                 throw;
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new RestException(e);
             }
@@ -118,7 +118,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.MFRestAPI
             {
                 throw;
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new RestException(e);
             }
@@ -166,7 +166,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.MFRestAPI
             {
                 throw;
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new RestException(e);
             }
