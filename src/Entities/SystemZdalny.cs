@@ -36,8 +36,15 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.Entities
 
         internal Attributes.ServiceConfigAttribute ServiceConfig()
         {
-            return this.RodzajSystemu.GetAttributes<Attributes.ServiceConfigAttribute>(false)
+            var serviceConfig = this.RodzajSystemu.GetAttributes<Attributes.ServiceConfigAttribute>(false)
                 .FirstOrDefault(a => a.DostawcaSystemu == this.DostawcaSystemu);
+            // Zmienna środowiskowa WPVAT_{DostawcaSystemu}_{RodzajSystemu} zastępuje adres systemu; bezpieczny kanał
+            // (z weryfikacją certyfikatu) pozostaje wymagany dla adresu https.
+            var adres = System.Environment.GetEnvironmentVariable($"WPVAT_{this.DostawcaSystemu}_{this.RodzajSystemu}");
+            if (serviceConfig == null || string.IsNullOrEmpty(adres))
+                return serviceConfig;
+            return new Attributes.ServiceConfigAttribute(this.DostawcaSystemu, adres, serviceConfig.SecurityProtocolType,
+                serviceConfig.SecureChannelRequired && new System.Uri(adres).Scheme == System.Uri.UriSchemeHttps);
         }
 
         internal CertificateConfigAttribute CertificateConfig()

@@ -29,6 +29,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.PELSANIARestAPI.Model
         public IRemoteException Exception { get; set; }
 
         [DataMember(Name = @"customers", EmitDefaultValue = false)]
+        [RestSharp.Deserializers.DeserializeAs(Name = @"customers")]
         public CustomerList Result { get; set; }
 
         public override string ToString()
