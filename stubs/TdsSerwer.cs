@@ -22,6 +22,7 @@ sealed class TdsSerwer(int port, string polaczeniePg)
         while (true)
         {
             var klient = await nasluch.AcceptTcpClientAsync();
+            klient.NoDelay = true;
             _ = Task.Run(() => new TdsSesja(klient, polaczeniePg).Obsluz());
         }
     }

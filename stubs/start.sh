@@ -18,7 +18,7 @@ pg_ctlcluster "$wersja" "$klaster" start 2>/dev/null || pg_ctlcluster "$wersja" 
 jako_postgres() { su postgres -c "psql -v ON_ERROR_STOP=1 -qtA -c \"$1\""; }
 [ "$(jako_postgres "select 1 from pg_roles where rolname = 'wpvat'")" = 1 ] || jako_postgres "create role wpvat login password 'wpvat'"
 [ "$(jako_postgres "select 1 from pg_database where datname = 'wpvat'")" = 1 ] || jako_postgres "create database wpvat owner wpvat"
-PGPASSWORD=wpvat psql -h 127.0.0.1 -U wpvat -d wpvat -v ON_ERROR_STOP=1 -q -f sql/WPVAT.sql
+PGPASSWORD=wpvat PGOPTIONS="-c client_min_messages=warning" psql -h 127.0.0.1 -U wpvat -d wpvat -v ON_ERROR_STOP=1 -q -f sql/WPVAT.sql
 
 pkill -f WPVAT.Stubs.dll 2>/dev/null || true
 dotnet build stubs -c Release -o stubs/bin/run -v q -nologo
