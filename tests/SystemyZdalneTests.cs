@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using PELSANIA.RALSAVEL.RD.Entity;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.DB;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.Entities;
@@ -82,6 +83,21 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.Tests
         }
 
         [Fact]
+        public void WykonanieGrupoweObejmujeWszystkiePorcjeKolejki()
+        {
+            var nipy = Enumerable.Range(0, 31).Select(_ => NIP.GetRandom().BasePlain).ToList();
+            using (var db = Bufor())
+            {
+                nipy.ForEach(nip => db.WykonanieGrupoweZapis("G3", "StatusCzynnegoPodatnikaVAT", Dzien, nip));
+
+                Assert.Equal(1, Unmanaged.WykonanieGrupowe(Serwer, Baza, Uzytkownik, Haslo, "G3"));
+
+                Assert.Equal(0L, db.ExecScalar<long>("Select Count(*) From dbo.WPVAT_WykonanieGrupowe"));
+                Assert.Equal((long)nipy.Distinct().Count(), db.ExecScalar<long>("Select Count(*) From dbo.WPVAT_CzynnyPodatnik"));
+            }
+        }
+
+        [Fact]
         public void WykonanieGrupoweRachunkowUDostawcy()
         {
             Unmanaged.UstawDostawceSystemu(1);
@@ -98,11 +114,11 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.Tests
         }
 
         [Fact]
-        public void DanePodatnikowDlaDwochNIPow()
+        public async Task DanePodatnikowDlaDwochNIPow()
         {
             using (var api = Unmanaged.SystemZdalny.APICaller())
             {
-                var odpowiedz = api.DanePodatnikow(new Podmioty(new NIP("5250000015"), new NIP("1130000045")), Dzien).Result;
+                var odpowiedz = await api.DanePodatnikow(new Podmioty(new NIP("5250000015"), new NIP("1130000045")), Dzien);
                 Assert.False(odpowiedz.IsNull);
                 Assert.Equal("PRZYKŁADOWA SPÓŁKA Z OGRANICZONĄ ODPOWIEDZIALNOŚCIĄ", odpowiedz.Data[0].Nazwa);
                 Assert.Equal(CzynnyPodatnikStatus.Czynny, odpowiedz.Data[0].StatusVAT);

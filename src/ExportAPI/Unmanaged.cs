@@ -259,7 +259,6 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
         }
         db.WykonanieGrupoweUsun(listaZadan);
         iloscDoWykonaniaGrupowego += listaZadan.Count;
-        strona++;
        }
       }
      }
