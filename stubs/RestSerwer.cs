@@ -71,7 +71,7 @@ static class RestSerwer
         app.MapPost("/api/Check/checkmulti/20191121", (HttpRequest zadanie) =>
         {
             var klienci = rejestr["klienci"]?[zadanie.Headers["AccessToken"].ToString()]?.AsArray() ?? [];
-            return Results.Text(new JsonObject
+            return Json(new JsonObject
             {
                 ["customers"] = new JsonArray(klienci.Select(k => (JsonNode)new JsonObject
                 {
@@ -82,7 +82,7 @@ static class RestSerwer
                         ["customerState"] = NaLiscie((string)k["nip"]!, (string)k["bankAccount"]!) ? "Aktywny" : "Nieaktywny"
                     }
                 }).ToArray())
-            }.ToJsonString(), "application/json");
+            });
         });
 
         return app;
@@ -99,11 +99,12 @@ static class RestSerwer
     static IResult Wynik(JsonObject wynik)
     {
         wynik["requestId"] = Guid.NewGuid().ToString("N")[..10];
-        return Results.Text(new JsonObject { ["result"] = wynik }.ToJsonString(), "application/json");
+        return Json(new JsonObject { ["result"] = wynik });
     }
 
     static IResult BladNip() => Blad("WL-113", "Pole 'NIP' ma nieprawidłową wartość (wymagane 10 cyfr z poprawną cyfrą kontrolną).");
 
-    static IResult Blad(string kod, string komunikat) =>
-        Results.Text(new JsonObject { ["code"] = kod, ["message"] = komunikat }.ToJsonString(), "application/json", statusCode: 400);
+    static IResult Blad(string kod, string komunikat) => Json(new JsonObject { ["code"] = kod, ["message"] = komunikat }, 400);
+
+    static IResult Json(JsonObject tresc, int? status = null) => Results.Text(tresc.ToJsonString(), "application/json", statusCode: status);
 }

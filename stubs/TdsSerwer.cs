@@ -352,12 +352,15 @@ sealed class TdsSesja(TcpClient klient, string polaczeniePg)
 
         public Tokeny ReturnStatus(int wartosc) => Bajt(0x79).Int(wartosc);
 
-        static byte Rodzaj(Type typ) =>
-            typ == typeof(int) || typ == typeof(short) ? (byte)4 :
-            typ == typeof(long) ? (byte)8 :
-            typ == typeof(bool) ? (byte)1 :
-            typ == typeof(DateTime) ? (byte)'d' :
-            typ == typeof(double) || typ == typeof(float) || typ == typeof(decimal) ? (byte)'f' : (byte)'s';
+        /// <summary>Typ TDS, którym kolumna PostgreSQL jest wysyłana klientowi.</summary>
+        enum Rodzaj { Int, BigInt, Bit, DateTime, Float, NVarCharMax }
+
+        static Rodzaj RodzajKolumny(Type typ) =>
+            typ == typeof(int) || typ == typeof(short) ? Rodzaj.Int :
+            typ == typeof(long) ? Rodzaj.BigInt :
+            typ == typeof(bool) ? Rodzaj.Bit :
+            typ == typeof(DateTime) ? Rodzaj.DateTime :
+            typ == typeof(double) || typ == typeof(float) || typ == typeof(decimal) ? Rodzaj.Float : Rodzaj.NVarCharMax;
 
         public void Kolumny(NpgsqlDataReader r)
         {
@@ -365,13 +368,13 @@ sealed class TdsSesja(TcpClient klient, string polaczeniePg)
             for (int i = 0; i < r.FieldCount; i++)
             {
                 Int(0).UShort(0x0001); // typ użytkownika, flagi: nullable
-                switch (Rodzaj(r.GetFieldType(i)))
+                switch (RodzajKolumny(r.GetFieldType(i)))
                 {
-                    case 4: Bajt(0x26).Bajt(4); break;
-                    case 8: Bajt(0x26).Bajt(8); break;
-                    case 1: Bajt(0x68).Bajt(1); break;
-                    case (byte)'d': Bajt(0x6F).Bajt(8); break;
-                    case (byte)'f': Bajt(0x6D).Bajt(8); break;
+                    case Rodzaj.Int: Bajt(0x26).Bajt(4); break;
+                    case Rodzaj.BigInt: Bajt(0x26).Bajt(8); break;
+                    case Rodzaj.Bit: Bajt(0x68).Bajt(1); break;
+                    case Rodzaj.DateTime: Bajt(0x6F).Bajt(8); break;
+                    case Rodzaj.Float: Bajt(0x6D).Bajt(8); break;
                     default: Bajt(0xE7).UShort(0xFFFF); Write(Kolacja); break;
                 }
                 BVarChar(r.GetName(i));
@@ -383,24 +386,24 @@ sealed class TdsSesja(TcpClient klient, string polaczeniePg)
             Bajt(0xD1);
             for (int i = 0; i < r.FieldCount; i++)
             {
-                var rodzaj = Rodzaj(r.GetFieldType(i));
+                var rodzaj = RodzajKolumny(r.GetFieldType(i));
                 var w = r.GetValue(i);
                 if (w is DBNull)
                 {
-                    if (rodzaj == (byte)'s') Write(BitConverter.GetBytes(ulong.MaxValue)); else Bajt(0);
+                    if (rodzaj == Rodzaj.NVarCharMax) Write(BitConverter.GetBytes(ulong.MaxValue)); else Bajt(0);
                     continue;
                 }
                 switch (rodzaj)
                 {
-                    case 4: Bajt(4).Int(Convert.ToInt32(w)); break;
-                    case 8: Bajt(8); Write(BitConverter.GetBytes((long)w)); break;
-                    case 1: Bajt(1).Bajt((byte)((bool)w ? 1 : 0)); break;
-                    case (byte)'d':
+                    case Rodzaj.Int: Bajt(4).Int(Convert.ToInt32(w)); break;
+                    case Rodzaj.BigInt: Bajt(8); Write(BitConverter.GetBytes((long)w)); break;
+                    case Rodzaj.Bit: Bajt(1).Bajt((byte)((bool)w ? 1 : 0)); break;
+                    case Rodzaj.DateTime:
                         var data = (DateTime)w;
                         Bajt(8).Int((data.Date - new DateTime(1900, 1, 1)).Days);
                         Write(BitConverter.GetBytes((uint)Math.Round(data.TimeOfDay.TotalMilliseconds * 0.3)));
                         break;
-                    case (byte)'f': Bajt(8); Write(BitConverter.GetBytes(Convert.ToDouble(w))); break;
+                    case Rodzaj.Float: Bajt(8); Write(BitConverter.GetBytes(Convert.ToDouble(w))); break;
                     default:
                         var b = Encoding.Unicode.GetBytes(Convert.ToString(w, System.Globalization.CultureInfo.InvariantCulture)!);
                         Write(BitConverter.GetBytes((ulong)b.Length));
