@@ -35,6 +35,8 @@ sealed class TdsSesja(TcpClient klient, string polaczeniePg)
 {
     const byte DONE = 0xFD, DONEPROC = 0xFE, DONEINPROC = 0xFF;
     const ushort DONE_MORE = 0x01, DONE_ERROR = 0x02, DONE_COUNT = 0x10, DONE_ATTN = 0x20;
+    // CurCmd tokenu DONE: liczbę zmienionych wierszy SqlClient bierze tylko z DONE polecenia innego niż SELECT.
+    const ushort POLECENIE_SELECT = 0xC1, POLECENIE_ZMIANY = 0xC5;
     static readonly byte[] Kolacja = [0x09, 0x04, 0xD0, 0x00, 0x34];
 
     readonly NetworkStream strumien = klient.GetStream();
@@ -183,7 +185,11 @@ sealed class TdsSesja(TcpClient klient, string polaczeniePg)
             else if (procedura != null && Regex.IsMatch(procedura, @"^[\w.\[\]]+$"))
             {
                 var uzyte = parametry.Where(x => !x.Domyslny).ToList();
-                var sql = $"CALL {procedura.Replace("[", "").Replace("]", "")}("
+                var nazwa = procedura.Replace("[", "").Replace("]", "");
+                using var rodzaj = new NpgsqlCommand("SELECT prokind FROM pg_proc WHERE oid = to_regproc(@n)", pg);
+                rodzaj.Parameters.AddWithValue("n", nazwa);
+                // Funkcja zwracająca wiersze stoi za procedurą SQL Server, która je wybiera; procedura PostgreSQL przez CALL.
+                var sql = (rodzaj.ExecuteScalar() is 'f' ? $"SELECT * FROM {nazwa}(" : $"CALL {nazwa}(")
                           + string.Join(", ", uzyte.Select((x, i) => $"{Identyfikator(x.Nazwa)} => @p{i}")) + ")";
                 Wykonaj(t, sql, uzyte.Select((x, i) => x with { Nazwa = "p" + i }).ToList(), DONEINPROC);
             }
@@ -226,7 +232,7 @@ sealed class TdsSesja(TcpClient klient, string polaczeniePg)
                 t.Done(tokenDone, DONE_MORE | DONE_COUNT, wierszy);
             } while (czytnik.NextResult());
             if (czytnik.RecordsAffected >= 0)
-                t.Done(tokenDone, DONE_MORE | DONE_COUNT, czytnik.RecordsAffected);
+                t.Done(tokenDone, DONE_MORE | DONE_COUNT, czytnik.RecordsAffected, POLECENIE_ZMIANY);
         }
         catch (Exception e) when (e is NpgsqlException or InvalidOperationException)
         {
@@ -343,9 +349,9 @@ sealed class TdsSesja(TcpClient klient, string polaczeniePg)
         public Tokeny Blad(int numer, byte klasa, string komunikat) =>
             ZDlugoscia(0xAA, t => t.Int(numer).Bajt(1).Bajt(klasa).UsVarChar(komunikat.Length > 4000 ? komunikat[..4000] : komunikat).BVarChar("localhost").BVarChar("").Int(1));
 
-        public Tokeny Done(byte token, ushort status, long wierszy)
+        public Tokeny Done(byte token, ushort status, long wierszy, ushort polecenie = POLECENIE_SELECT)
         {
-            Bajt(token).UShort(status).UShort(0xC1);
+            Bajt(token).UShort(status).UShort(polecenie);
             Write(BitConverter.GetBytes(wierszy));
             return this;
         }

@@ -20,9 +20,10 @@ jako_postgres() { su postgres -c "psql -v ON_ERROR_STOP=1 -qtA -c \"$1\""; }
 [ "$(jako_postgres "select 1 from pg_database where datname = 'wpvat'")" = 1 ] || jako_postgres "create database wpvat owner wpvat"
 PGPASSWORD=wpvat PGOPTIONS="-c client_min_messages=warning" psql -h 127.0.0.1 -U wpvat -d wpvat -v ON_ERROR_STOP=1 -q -f sql/WPVAT.sql
 
-pkill -f WPVAT.Stubs.dll 2>/dev/null || true
+[ -f stubs/bin/stubs.pid ] && kill "$(cat stubs/bin/stubs.pid)" 2>/dev/null || true
 dotnet build stubs -c Release -o stubs/bin/run -v q -nologo
 nohup dotnet stubs/bin/run/WPVAT.Stubs.dll --tds 14330 --http 18080 --pg "Host=127.0.0.1;Port=5432" > stubs/bin/stubs.log 2>&1 &
+echo $! > stubs/bin/stubs.pid
 for _ in $(seq 50); do
   if (exec 3<>/dev/tcp/127.0.0.1/14330) 2>/dev/null && (exec 3<>/dev/tcp/127.0.0.1/18080) 2>/dev/null; then exit 0; fi
   sleep 0.2

@@ -74,5 +74,26 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.Tests
                 Assert.Equal(1, db.ExecScalar<int>("Select 1"));
             }
         }
+
+        [Fact]
+        public void DatabaseZwracaLiczbeWierszyIWierszeProcedury()
+        {
+            using (var db = new DBAdHoc(Unmanaged.SystemZdalny, Serwer, Baza, Uzytkownik, Haslo))
+            {
+                db.WykonanieGrupoweZapis("SPRZEDAZ", "StatusKontaBankowego", Dzien, "5250000015", "51109010140000000100000001");
+                db.WykonanieGrupoweZapis("SPRZEDAZ", "StatusKontaBankowego", Dzien, "7770000028", "54124010370000000200000003");
+                db.WykonanieGrupoweZapis("SPRZEDAZ", "StatusCzynnegoPodatnikaVAT", Dzien, "7770000028");
+
+                var bloki = new System.Collections.Generic.List<(string, int)>();
+                using (var czytnik = db.ExecProcQuery("dbo.WPVAT_WykonanieGrupoweBloki", new SqlParameter("@DostawcaSystemu", (object)0),
+                           new SqlParameter("@RodzajSystemu", (object)0), new SqlParameter("@Grupa", "SPRZEDAZ")))
+                    while (czytnik.Read())
+                        bloki.Add(((string)czytnik["MetodaWywolywana"], (int)czytnik["Pozycji"]));
+                Assert.Equal(new[] { ("StatusCzynnegoPodatnikaVAT", 1), ("StatusKontaBankowego", 2) }, bloki);
+
+                Assert.Equal(2, db.ExecCmdNonQuery("Delete From dbo.WPVAT_WykonanieGrupowe Where MetodaWywolywana = @m", new SqlParameter("@m", "StatusKontaBankowego")));
+                Assert.Equal(0, db.ExecCmdNonQuery("Delete From dbo.WPVAT_WykonanieGrupowe Where MetodaWywolywana = @m", new SqlParameter("@m", "StatusKontaBankowego")));
+            }
+        }
     }
 }
