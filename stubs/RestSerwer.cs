@@ -41,14 +41,16 @@ static class RestSerwer
         {
             var lista = nipy.Split(',');
             if (lista.Length > 30) return Blad("WL-115", "Maksymalna liczba przekazanych numerów NIP to 30.");
-            if (!lista.All(NipPoprawny)) return BladNip();
+            // Niepoprawny NIP z listy dostaje błąd we własnym wpisie; pozostałe wpisy mają podmioty.
             return Wynik(new JsonObject
             {
-                ["entries"] = new JsonArray(lista.Select(n => (JsonNode)new JsonObject
-                {
-                    ["identifier"] = n,
-                    ["subjects"] = new JsonArray(podatnicy.Where(p => (string?)p["nip"] == n).Select(p => p.DeepClone()).ToArray())
-                }).ToArray())
+                ["entries"] = new JsonArray(lista.Select(n => (JsonNode)(NipPoprawny(n)
+                    ? new JsonObject
+                    {
+                        ["identifier"] = n,
+                        ["subjects"] = new JsonArray(podatnicy.Where(p => (string?)p["nip"] == n).Select(p => p.DeepClone()).ToArray())
+                    }
+                    : new JsonObject { ["identifier"] = n, ["error"] = BladNipTresc() })).ToArray())
             });
         });
 
@@ -102,9 +104,13 @@ static class RestSerwer
         return Json(new JsonObject { ["result"] = wynik });
     }
 
-    static IResult BladNip() => Blad("WL-113", "Pole 'NIP' ma nieprawidłową wartość (wymagane 10 cyfr z poprawną cyfrą kontrolną).");
+    static JsonObject BladNipTresc() => BladTresc("WL-113", "Pole 'NIP' ma nieprawidłową wartość (wymagane 10 cyfr z poprawną cyfrą kontrolną).");
 
-    static IResult Blad(string kod, string komunikat) => Json(new JsonObject { ["code"] = kod, ["message"] = komunikat }, 400);
+    static IResult BladNip() => Json(BladNipTresc(), 400);
+
+    static JsonObject BladTresc(string kod, string komunikat) => new JsonObject { ["code"] = kod, ["message"] = komunikat };
+
+    static IResult Blad(string kod, string komunikat) => Json(BladTresc(kod, komunikat), 400);
 
     static IResult Json(JsonObject tresc, int? status = null) => Results.Text(tresc.ToJsonString(), "application/json", statusCode: status);
 }

@@ -3,6 +3,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.DB;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI;
+using PELSANIA.RALSAVEL.RD.WPVAT.API.Extensions;
 using Xunit;
 
 namespace PELSANIA.RALSAVEL.RD.WPVAT.API.Tests
@@ -66,6 +67,13 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.Tests
                 Assert.Equal(3, tabela.Rows.Count);
                 Assert.Equal("w3", tabela.Rows[2]["t"]);
                 Assert.Equal(Dzien, tabela.Rows[0]["d"]);
+                Assert.Null(db.ExecScalar<int?>("Select Null::int"));
+                using (var czytnik = db.ExecCmdQuery("Select Null::int As brak, 7 As jest"))
+                {
+                    Assert.True(czytnik.Read());
+                    Assert.Null(czytnik.Get<int?>("brak"));
+                    Assert.Equal(7, czytnik.Get<int?>("jest"));
+                }
 
                 var sesja = inna.GetSessionID();
                 Assert.NotEqual(sesja, db.GetSessionID());

@@ -1,6 +1,7 @@
 using System.Linq;
 using PELSANIA.RALSAVEL.RD.Entity;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.Entities;
+using PELSANIA.RALSAVEL.RD.WPVAT.API.Enumerators;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI;
 using Xunit;
 
@@ -53,6 +54,15 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.Tests
             Assert.Equal(-1, Unmanaged.UstawRodzajSystemu(-1));
             Assert.Equal(0, Unmanaged.UstawDostawceSystemu(0));
             Assert.Equal(1, Unmanaged.UstawRodzajSystemu(1));
+        }
+
+        [Fact]
+        public void NieznanaNazwaStatusuNieDajeStatusu()
+        {
+            var podmiot = new Podmiot { StatusVATText = "Zwolniony" };
+            Assert.Equal(CzynnyPodatnikStatus.Zwolniony, podmiot.StatusVAT);
+            podmiot.StatusVATText = "Wykreslony";
+            Assert.Null(podmiot.StatusVAT);
         }
 
         [Fact]

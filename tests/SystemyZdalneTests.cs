@@ -124,6 +124,10 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.Tests
                 Assert.Equal(CzynnyPodatnikStatus.Czynny, odpowiedz.Data[0].StatusVAT);
                 Assert.Equal(2, odpowiedz.Data[0].RachunkiBankowe.Count);
                 Assert.Equal(CzynnyPodatnikStatus.BrakWRejestrze, odpowiedz.Data[1].StatusVAT);
+
+                var statusy = await api.CzynnyPodatnikStatus(new Podmioty(new NIP("5250000015"), new NIP("5250000016")), Dzien);
+                Assert.Equal(CzynnyPodatnikStatus.Czynny, statusy.Data[0].StatusVAT);
+                Assert.Contains("WL-113", Assert.Single(statusy.Errors));
             }
         }
 

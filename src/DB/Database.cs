@@ -97,7 +97,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.DB
 		/// </summary>
 		~Database()
 		{
-			// The finalizer runs the same close path as Dispose.
+			// The finalizer must not touch the managed connection, so Dispose(false) closes nothing.
 			Dispose(false);
 		}
 
@@ -113,12 +113,12 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.DB
 		}
 
 		/// <summary>
-		/// Zwalnia zasoby zajęte przez obiekt. W tym metoda wywołuje metodę <see cref="Close()"/>.
+		/// Zwalnia zasoby zajęte przez obiekt. Przy zwalnianiu zasobów menadżera metoda wywołuje metodę <see cref="Close()"/>.
 		/// </summary>
 		/// <param name="disposing">W przypadku wartości true zasoby menadżera jak i zasoby natywne są zwalniane. W przypadku wartości false zwalniane są jedynie zasoby natywne.</param>
 		protected virtual void Dispose(bool disposing)
 		{
-			Close();
+			if (disposing) Close();
 		}
 
 		/// <summary>
@@ -293,10 +293,11 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.DB
 			using (SqlCommand sqlCommand = new SqlCommand(commandText, Connection) { CommandType = CommandType.Text })
 			{
 				if (parameters.Any()) sqlCommand.Parameters.AddRange(parameters);
-				// The first column of the first row is converted with invariant culture; if no row
-				// comes back or the value is DBNull and T is a value type such as int, the
-				// conversion throws InvalidCastException.
-				return (T)Convert.ChangeType(sqlCommand.ExecuteScalar(), typeof(T), CultureInfo.InvariantCulture);
+				// The first column of the first row is converted with invariant culture to T, or to the
+				// underlying type of a nullable T; DBNull gives the default of T. If no row comes back
+				// and T is a value type such as int, the conversion throws InvalidCastException.
+				object wartosc = sqlCommand.ExecuteScalar();
+				return Convert.IsDBNull(wartosc) ? default : (T)Convert.ChangeType(wartosc, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T), CultureInfo.InvariantCulture);
 			}
 		}
 	}

@@ -75,7 +75,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.Entities
 		{
 			// Earlier entries are dropped, so repeated calls never grow the list.
 			Clear();
-			for (int i = 1; i <= Rnd.Integer(1, 10); i++)
+			for (int i = 1, ilosc = Rnd.Integer(1, 10); i <= ilosc; i++)
 			{
 				// Each entry is a separate object filled by its own FillRandom.
 				OsobaPodmiot osobaPodmiot = new OsobaPodmiot();

@@ -146,7 +146,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.Entities
         public void FillRandom()
         {
             Clear();
-            for (int i = 1; i <= Rnd.Integer(1, 10); i++)
+            for (int i = 1, ilosc = Rnd.Integer(1, 10); i <= ilosc; i++)
             {
                 var podmiot = new Entities.Podmiot();
                 podmiot.FillRandom();

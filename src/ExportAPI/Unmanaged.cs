@@ -155,7 +155,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
         response = api.RachunekBankowyStatus(nip, nrb, dzien).Result;
         if (!response.IsNull)
          if (UzyjBufora != 0) db.RachunekBankowyZapis(nip, nrb, dzien, response.Data.Wirtualny, response.Data.Status.Value, response.RequestID, false);
-        return response.Data.Status == null ? -10 : (int) response.Data.Status;
+        return response.Data?.Status == null ? -10 : (int) response.Data.Status;
        }
        return status == null ? -10 : (int) status;
       }
@@ -189,12 +189,12 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
     {
      using (var api = db.SystemZdalny.APICaller())
      {
-      APIResponse<Podmioty> response = null;
       foreach (var blok in db.WykonanieGrupoweBloki(Grupa))
       {
        int strona = 1;
        while (true) //stronicowanie na potrzeby dużych grup POW-ów
        {
+        APIResponse<Podmioty> response = null;
         var listaZadan = db.WykonanieGrupoweZadania(Grupa, blok, 30, strona);
         if (listaZadan.Count == 0) break; //nie ma żadnych zadań / wszystkie zadania zrealizowane
         try

@@ -26,7 +26,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.Extensions
             }
         }
 
-        public static T Get<T>(this IDataReader dataReader, string name, IFormatProvider provider = null) => (T)Convert.ChangeType(dataReader[name], typeof(T), provider ?? CultureInfo.InvariantCulture);
+        public static T Get<T>(this IDataReader dataReader, string name, IFormatProvider provider = null) => Convert.IsDBNull(dataReader[name]) ? default : (T)Convert.ChangeType(dataReader[name], Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T), provider ?? CultureInfo.InvariantCulture);
 
     }
 }

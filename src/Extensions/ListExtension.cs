@@ -10,7 +10,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.Extensions
             int i = 0;
             foreach (var l in list)
             {
-                s += (i++ == 0 ? "" : ",") + l.GetType().Name + ":";
+                s += (i++ == 0 ? "" : ",") + l?.GetType().Name + ":";
                 if (l is IList ll)
                     s += ExpandMembers(ll);
                 else

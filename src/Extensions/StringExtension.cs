@@ -20,7 +20,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.Extensions
         public static TEnum? AttributeToEnum<TAttribute, TEnum>(this string value, Func<TAttribute, string, bool> compare)
             where TAttribute : Attribute
             where TEnum : struct => Enum.GetValues(typeof(TEnum))
-                                        .Cast<TEnum>()
+                                        .Cast<TEnum?>()
                                         .FirstOrDefault(e => typeof(TEnum).GetMember(e.ToString())
                                                                           .SelectMany(m => m.GetCustomAttributes(typeof(TAttribute), false))
                                                                           .Cast<TAttribute>()

@@ -3,6 +3,7 @@ using PELSANIA.RALSAVEL.RD.WPVAT.API.Entities;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.Enumerators;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.Exceptions;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.Interfaces;
+using PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.Interfaces;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.MFRestAPI.EndPoints;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.MFRestAPI.Model;
 using System;
@@ -60,7 +61,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.MFRestAPI
                 if (entryList.Entries != null)
                     podmioty.Update(entryList.EntriesOnly.SelectMany(e => e.Subjects).ToList(), false, Podmiot.CompareNIP);
 
-                return new APIResponse<Podmioty>(podmioty, endPoint.RequestID, entryList.ErrorsOnly.Select(e => e.Error).ToList());
+                return new APIResponse<Podmioty>(podmioty, endPoint.RequestID, entryList.ErrorsOnly.Select(e => e.Error).ToList<IRemoteException>());
             }
             catch (HttpStatusException)
             {
@@ -85,7 +86,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.MFRestAPI
         public async Task<APIResponse<Podmioty>> CzynnyPodatnikStatus(Podmioty podmioty, DateTime naDzien)
         {
             APIResponse<Podmioty> response = await DanePodatnikow(podmioty, naDzien).ConfigureAwait(false);
-            return new APIResponse<Podmioty>(response.Data, response.RequestID);
+            return new APIResponse<Podmioty>(response.Data, response.RequestID, response.Exceptions);
         }
 
         public async Task<APIResponse<RachunekBankowyStan>> RachunekBankowyStatus(NIP nIP, IBAN iBAN, DateTime naDzien)
@@ -156,7 +157,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.MFRestAPI
                     }
                 }
 
-                return new APIResponse<Podmioty>(podmioty, endPointNIPs.RequestID, entryItemNIPs.ErrorsOnly.Select(e => e.Error).ToList());
+                return new APIResponse<Podmioty>(podmioty, endPointNIPs.RequestID, entryItemNIPs.ErrorsOnly.Select(e => e.Error).ToList<IRemoteException>());
             }
             catch (HttpStatusException)
             {

@@ -1,4 +1,3 @@
-using PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.Interfaces;
 using System.Diagnostics;
 using System.Runtime.Serialization;
 
@@ -20,7 +19,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.MFRestAPI.Model
         /// Błąd.
         /// </summary>
         [DataMember(Name = "error", EmitDefaultValue = false)]
-        public IRemoteException Error { get; set; }
+        public Exception Error { get; set; }
         /// <inheritdoc />
         public override string ToString()
         {
