@@ -184,7 +184,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
    try
    {
     OstatniWyjatek = null;
-    int iloscDoWykonaniaGrupowego = 0, iloscNieobslugiwanychMetodRZeczywistosci = 0, bledyREST = 0;
+    int iloscDoWykonaniaGrupowego = 0, bledyHTTP = 0, bledyREST = 0;
     using (var db = new API.DB.DBAdHoc(SystemZdalny, NazwaSerwera, NazwaBazaDanych, NazwaUzytkownika, HasloUzytkownika))
     {
      using (var api = db.SystemZdalny.APICaller())
@@ -253,7 +253,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
         {
          OstatniWyjatek = exception;
          db.NieudaneZapytanieZapis(exception, response?.RequestID, blok.KryteriumNaDzien, blok.MetodaWywolywana.Name, listaZadan.ToString());
-         if (exception is System.Web.HttpException || exception is HttpStatusException) iloscNieobslugiwanychMetodRZeczywistosci++;
+         if (exception is System.Web.HttpException || exception is HttpStatusException) bledyHTTP++;
          else if (exception is RestException) bledyREST++;
          else throw;  //pozostałe wyjątki nie są przewidywane na tym poziomie
         }
@@ -263,7 +263,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
       }
      }
     }
-    if (iloscNieobslugiwanychMetodRZeczywistosci > 0 || bledyREST > 0) return -1;
+    if (bledyHTTP > 0 || bledyREST > 0) return -1;
     return (iloscDoWykonaniaGrupowego == 0) ? 0 : 1;
    }
    catch (Exception exception)
