@@ -1,6 +1,7 @@
 using PELSANIA.RALSAVEL.RD.Base;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.Entities;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.Enumerators;
+using PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI.Enumerators;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.Exceptions;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI;
 using PELSANIA.RALSAVEL.RD.WPVAT.API.DB.DataRecords;
@@ -21,11 +22,11 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
 
   public static int ExceptionToReturnCode(Exception exception)
   {
-   if (exception is SqlException) return -3;
-   if (exception is System.Web.HttpException || exception is HttpStatusException) return -4;
-   if (exception is RestException) return -5;
+   if (exception is SqlException) return (int) KodyBledow.BladSQL;
+   if (exception is System.Web.HttpException || exception is HttpStatusException) return (int) KodyBledow.BladHTTP;
+   if (exception is RestException) return (int) KodyBledow.BladREST;
    if (exception is AggregateException) return ExceptionToReturnCode(exception.InnerException);
-   return -10;  //nieokreślony błąd
+   return (int) KodyBledow.BladInny;  //nieokreślony błąd
   }
 
   #region Ustawienia systemu zdalnego
@@ -112,9 +113,9 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
         response = api.CzynnyPodatnikStatus(nip, dzien).Result;
         if (!response.IsNull)
          if (UzyjBufora != 0) db.CzynnyPodatnikZapis(nip, dzien, response.Data.Value, response.RequestID, false);
-        return response.Data == null ? -10 : (int) response.Data;
+        return response.Data == null ? (int) KodyBledow.BladInny : (int) response.Data;
        }
-       return status == null ? -10 : (int) status;
+       return status == null ? (int) KodyBledow.BladInny : (int) status;
       }
      }
      catch (Exception exception)
@@ -155,9 +156,9 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
         response = api.RachunekBankowyStatus(nip, nrb, dzien).Result;
         if (!response.IsNull)
          if (UzyjBufora != 0) db.RachunekBankowyZapis(nip, nrb, dzien, response.Data.Wirtualny, response.Data.Status.Value, response.RequestID, false);
-        return response.Data?.Status == null ? -10 : (int) response.Data.Status;
+        return response.Data?.Status == null ? (int) KodyBledow.BladInny : (int) response.Data.Status;
        }
-       return status == null ? -10 : (int) status;
+       return status == null ? (int) KodyBledow.BladInny : (int) status;
       }
      }
      catch (Exception exception)
@@ -263,8 +264,8 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
       }
      }
     }
-    if (bledyHTTP > 0 || bledyREST > 0) return -1;
-    return (iloscDoWykonaniaGrupowego == 0) ? 0 : 1;
+    if (bledyHTTP > 0 || bledyREST > 0) return (int) WykonanieGrupoweStatus.BledyHTTPiREST;
+    return (int) ((iloscDoWykonaniaGrupowego == 0) ? WykonanieGrupoweStatus.NicNiePrzetworzono : WykonanieGrupoweStatus.Przetworzono);
    }
    catch (Exception exception)
    {
@@ -285,7 +286,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
     using (var db = new API.DB.DBAdHoc(SystemZdalny, NazwaSerwera, NazwaBazaDanych, NazwaUzytkownika, HasloUzytkownika))
     {
      db.WykonanieGrupoweUsunNieczynne();
-     return 1;
+     return (int) StatusPrzetwarzania.Przetworzono;
     }
    }
    catch (Exception exception)
@@ -307,7 +308,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
     using (var db = new API.DB.DBAdHoc(SystemZdalny, NazwaSerwera, NazwaBazaDanych, NazwaUzytkownika, HasloUzytkownika))
     {
      db.CzynnyPodatnikZapis(new Entity.NIP(NIP), DateTime.FromOADate(NaDzien).Date, (CzynnyPodatnikStatus) Status, RequestID, true);
-     return 1;
+     return (int) StatusPrzetwarzania.Przetworzono;
     }
    }
    catch (Exception exception)
@@ -329,7 +330,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.ExportAPI
     using (var db = new API.DB.DBAdHoc(SystemZdalny, NazwaSerwera, NazwaBazaDanych, NazwaUzytkownika, HasloUzytkownika))
     {
      db.RachunekBankowyZapis(new Entity.NIP(NIP), new IBAN(NRB), DateTime.FromOADate(NaDzien).Date, Wirtualny != 0, (RachunekBankowyStatus) Status, RequestID, true);
-     return 1;
+     return (int) StatusPrzetwarzania.Przetworzono;
     }
    }
    catch (Exception exception)
