@@ -232,8 +232,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.DB
                 sqlCommand.Parameters.AddWithValue("@NIP", nIP?.BasePlain);
                 sqlCommand.Parameters.AddWithValue("@NaDzien", naDzien.Date);
                 var wynik = sqlCommand.ExecuteScalar();
-                string wynikString = Convert.IsDBNull(wynik) ? null : (string)wynik;
-                return wynikString;
+                return Convert.IsDBNull(wynik) ? null : (string)wynik;
             }
         }
 

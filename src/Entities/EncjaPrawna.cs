@@ -11,7 +11,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.Entities
         [XmlElement(ElementName = "Data")]
         public string DataText
         {
-            get => Data.HasValue ? XmlConvert.ToString(Data.Value, XmlDateTimeSerializationMode.Unspecified) : (string)null;
+            get => Data.HasValue ? XmlConvert.ToString(Data.Value, XmlDateTimeSerializationMode.Unspecified) : null;
             set => Data = !string.IsNullOrEmpty(value) ? XmlConvert.ToDateTime(value, XmlDateTimeSerializationMode.Unspecified) : (DateTime?)null;
         }
 

@@ -24,9 +24,8 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI
             this.SystemZdalny = systemZdalny;
             this.LastSecurityProtocolType = ServicePointManager.SecurityProtocol;
 
-            var tempProtocolType = serviceConfig.SecurityProtocolType;
-            ServicePointManager.SecurityProtocol = tempProtocolType;
-            UsedSecurityProtocolType = tempProtocolType;
+            ServicePointManager.SecurityProtocol = serviceConfig.SecurityProtocolType;
+            UsedSecurityProtocolType = serviceConfig.SecurityProtocolType;
 
             this.SecureChannelRequired = serviceConfig.SecureChannelRequired;
 
@@ -50,7 +49,6 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI
             // #lizard forgives
             Uri requestUri = (sender as WebRequest)?.RequestUri ?? new Uri(sender as String ?? "");
 
-            bool result;
             string CertificateText()
             {
                 return $"Otrzymany certyfikat systemu zdalnego:\n{certificate.ToString(true)}";
@@ -78,10 +76,8 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI
             else
             {
                 HostCertified.Add(requestUri);
-                result = true;
+                return true;
             }
-
-            return result;
         }
 
         protected void ResponseValidationInternal(IRestResponse restResponse)

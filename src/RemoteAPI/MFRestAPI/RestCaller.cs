@@ -105,7 +105,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.MFRestAPI
 
                 foreach (Model.Entity item in entityListNRB.Subjects)
                 {
-                    if (item.Nip == ((IDNumber<NIP>)nIP).BasePlain)
+                    if (item.Nip == nIP.BasePlain)
                         return new APIResponse<RachunekBankowyStan>(new RachunekBankowyStan(PELSANIA.RALSAVEL.RD.WPVAT.API.Enumerators.RachunekBankowyStatus.JestNaLiscie, !item.AccountNumbers.Contains(iBAN.NRBPlain)), endPointNRB.RequestID);
                 }
 
@@ -146,7 +146,7 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.RemoteAPI.MFRestAPI
                         {
                             foreach (Model.Entity item in entityListNRB.Subjects)
                             {
-                                if (item.Nip == ((IDNumber<NIP>)podmiot.NIP).BasePlain)
+                                if (item.Nip == podmiot.NIP.BasePlain)
                                 {
                                     rachunekBankowy.Wirtualny = !item.AccountNumbers.Contains(rachunekBankowy.IBAN.NRBPlain);
                                     if (rachunekBankowy.Wirtualny)
