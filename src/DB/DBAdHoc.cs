@@ -26,8 +26,8 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.DB
                 sqlCommand.Parameters.AddWithValue("@NIP", nIP?.BasePlain);
                 sqlCommand.Parameters.AddWithValue("@NaDzien", naDzien.Date);
                 var wynik = sqlCommand.ExecuteScalar();
-                int? wynikCliped = Convert.IsDBNull(wynik) ? (int?)null : (int?)wynik;
-                return wynikCliped == null ? (CzynnyPodatnikStatus?)null : (CzynnyPodatnikStatus)wynikCliped;
+                int? kodStatusu = Convert.IsDBNull(wynik) ? null : (int?)wynik;
+                return kodStatusu == null ? (CzynnyPodatnikStatus?)null : (CzynnyPodatnikStatus)kodStatusu;
             }
         }
 
@@ -74,8 +74,8 @@ namespace PELSANIA.RALSAVEL.RD.WPVAT.API.DB
                 sqlCommand.Parameters.AddWithValue("@Numer", iBAN?.NRBPlain);
                 sqlCommand.Parameters.AddWithValue("@NaDzien", naDzien.Date);
                 var wynik = sqlCommand.ExecuteScalar();
-                int? wynikCliped = Convert.IsDBNull(wynik) ? (int?)null : (int?)wynik;
-                return wynikCliped == null ? (RachunekBankowyStatus?)null : (RachunekBankowyStatus)wynikCliped;
+                int? kodStatusu = Convert.IsDBNull(wynik) ? null : (int?)wynik;
+                return kodStatusu == null ? (RachunekBankowyStatus?)null : (RachunekBankowyStatus)kodStatusu;
             }
         }
 
